@@ -7,7 +7,7 @@ namespace Cart
     /// <summary>
     /// Each frame, turns the two input items into a recipe output once the output holder is empty.
     /// </summary>
-    public class BrewingStation : MonoBehaviour
+    public class BrewingStation : Station
     {
         public ItemHolder inputHolder1;
         public ItemHolder inputHolder2;
@@ -42,7 +42,7 @@ namespace Cart
             Destroy(cur2);
         }
 
-        private Recipe FindRecipe(GameObject i1, GameObject i2, List<Recipe> list)
+        internal static Recipe FindRecipe(GameObject i1, GameObject i2, List<Recipe> list)
         {
             foreach (var recipe in list)
             {
@@ -55,7 +55,7 @@ namespace Cart
             return null;
         }
 
-        private bool CheckRecipe(GameObject i1, GameObject i2, Recipe recipe)
+        private static bool CheckRecipe(GameObject i1, GameObject i2, Recipe recipe)
         {
             var id1 = i1.GetComponent<ItemScript>().itemID;
             var id2 = i2.GetComponent<ItemScript>().itemID;

@@ -54,7 +54,7 @@ namespace Systems
                 {
                     var station = Instantiate(stations[layout.Get(holder.x, holder.y)]);
                     station.transform.position = holder.transform.position;
-                    Destroy(holder);
+                    Destroy(holder.gameObject);
                 }
             }
         }
