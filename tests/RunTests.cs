@@ -69,9 +69,10 @@ public class RunTests : SceneTest
     public void MusicPitchRisesWithTheBossOnlyAboveThreeQuarters()
     {
         var audio = scene.music.GetComponent<AudioSource>();
+        audio.pitch = 0.5f;
         HoldAllLanes();
         RunUntil(() => scene.game.GetBossPerc() >= 0.75f, 90f);
-        Assert.Equal(1f, audio.pitch);
+        Assert.Equal(0.5f, audio.pitch);
         RunUntil(() => scene.game.GetBossPerc() >= 0.9f, 30f);
         Assert.Equal(1.2f, audio.pitch, 3);
     }
