@@ -71,7 +71,9 @@ public class RunScene
         s.game = gameObject.AddComponent<GameController>();
         s.spider = MonsterPrefab("Spider", true, false, s.mushroom.prefab);
         s.bat = MonsterPrefab("Bat", false, true, s.tendrils.prefab);
-        s.lanes = new[] { 2f, 3.5f, 5f }.Select(y => Lane(y, new[] { s.spider, s.bat })).ToArray();
+        var effectIcon = Host.Prefab("EffectIcon");
+        effectIcon.AddComponent<SpriteRenderer>();
+        s.lanes = new[] { 2f, 3.5f, 5f }.Select(y => Lane(y, new[] { s.spider, s.bat }, effectIcon)).ToArray();
         s.game.monsterSpawner1 = s.lanes[0];
         s.game.monsterSpawner2 = s.lanes[1];
         s.game.monsterSpawner3 = s.lanes[2];
@@ -147,7 +149,7 @@ public class RunScene
         return s;
     }
 
-    private static MonsterSpawner Lane(float y, GameObject[] monsters)
+    private static MonsterSpawner Lane(float y, GameObject[] monsters, GameObject effectIcon)
     {
         var lane = Obj("MonsterSpawner", 0f, y);
         var spawner = lane.AddComponent<MonsterSpawner>();
@@ -159,9 +161,6 @@ public class RunScene
         var stun = Obj("StunEffect", 0f, 1f, body.transform);
         Art(stun);
         var effects = Obj("Effects", 0f, 1.5f, body.transform);
-        var effectIcon = Obj("EffectIcon", 0f, 0f, effects.transform);
-        effectIcon.AddComponent<SpriteRenderer>();
-        effectIcon.SetActive(false);
         var adventurer = body.AddComponent<Adventurer>();
         adventurer.prefabs = prefabs;
         adventurer.effects = effects;
