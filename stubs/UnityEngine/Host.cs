@@ -223,7 +223,7 @@ namespace UnityEngine
 
         private static void SendAll(string message)
         {
-            foreach (var b in SceneObjects().SelectMany(o => o.components).OfType<MonoBehaviour>().ToList())
+            foreach (var b in FindObjects<MonoBehaviour>())
             {
                 if (b.started && Live(b)) Send(b, message);
             }
