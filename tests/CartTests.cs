@@ -202,7 +202,7 @@ public class CartTests : SceneTest
         RunUntil(() => lane.adventurer.health < 100f, 3f);
         Host.RunFrame();
         Assert.Equal(97f, lane.adventurer.health);
-        Assert.Equal(0.97f, Child<HealthBar>(lane.adventurer, "HealthBar").GetComponent<Renderer>().material.GetFloat("_Fill"), 3);
+        Assert.Equal(0.97f, HealthBar(lane.adventurer).GetFloat("_Fill"), 3);
 
         float speed = 0f;
         var position = new Vector3();
@@ -228,7 +228,7 @@ public class CartTests : SceneTest
         RunUntil(() => lane.adventurer.health < 100f, 3f);
         Host.RunFrame();
         Assert.True(Child<SpriteRenderer>(lane.adventurer, "StunEffect").enabled);
-        var monsterBar = Child<HealthBar>(lane.monster, "HealthBar").GetComponent<Renderer>().material;
+        var monsterBar = HealthBar(lane.monster);
         var fill = monsterBar.GetFloat("_Fill");
 
         var adventurer = lane.adventurer;
@@ -276,11 +276,15 @@ public class CartTests : SceneTest
     /// <summary>Waits for the adventurer's first plain hit; gives the monster's health bar fill.</summary>
     private static System.Func<float> FirstHit(Monster.MonsterSpawner lane)
     {
-        var bar = Child<HealthBar>(lane.monster, "HealthBar").GetComponent<Renderer>().material;
+        var bar = HealthBar(lane.monster);
         RunUntil(() => bar.GetFloat("_Fill") < 1f, 3f);
         Assert.Equal(0.92f, bar.GetFloat("_Fill"), 3);
         return () => bar.GetFloat("_Fill");
     }
+
+    /// <summary>The material whose _Fill the owner's HealthBar sets.</summary>
+    private static Material HealthBar(Component owner) =>
+        Child<HealthBar>(owner, "HealthBar").GetComponent<Renderer>().material;
 
     private static T Child<T>(Component owner, string name) where T : Component =>
         Object.FindObjectsOfType<T>().Single(c => c.transform.parent == owner.transform && c.name == name);
