@@ -61,6 +61,7 @@ namespace Character
         {
             if (health <= 0f)
             {
+                healthBar.SetBar(0f);
                 prefabs.PlayAnimation(Death, 0.5f);
                 return;
             }
