@@ -22,8 +22,9 @@ namespace SimpleBarExample
             Image i = GetComponent<Image>();
             if (r != null)
             {
-                // A copy keeps edits from reaching the shared material or other objects using it.
-                mat = new Material(r.material);
+                // r.material is already this renderer's own copy, so edits don't reach the shared
+                // material or other objects using it.
+                mat = r.material;
                 r.material = mat;
             }
             else if (i != null)
@@ -33,6 +34,12 @@ namespace SimpleBarExample
             }
             else
                 Debug.LogWarning("No Renderer or Image attached to " + name);
+        }
+
+        // The material copy is not freed with the object.
+        void OnDestroy()
+        {
+            Destroy(mat);
         }
 
         // Update is called once per frame

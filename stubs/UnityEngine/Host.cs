@@ -88,7 +88,8 @@ namespace UnityEngine
                 }
             }
 
-            foreach (var o in doomed.ToList()) Discard(o);
+            // By index, so what an OnDestroy destroys goes too.
+            for (var i = 0; i < doomed.Count; i++) Discard(doomed[i]);
             doomed.Clear();
             down.Clear();
         }
@@ -207,12 +208,14 @@ namespace UnityEngine
             if (o is GameObject g)
             {
                 foreach (var child in g.transform.children.ToList()) Discard(child.gameObject);
+                if (g.inScene) foreach (var b in g.components.OfType<MonoBehaviour>()) Send(b, "OnDestroy");
                 foreach (var c in g.components) c.destroyed = true;
                 g.transform.parent?.children.Remove(g.transform);
                 objects.Remove(g);
             }
             else if (o is Component c)
             {
+                if (c is MonoBehaviour b && c.gameObject.inScene) Send(b, "OnDestroy");
                 c.gameObject.components.Remove(c);
             }
 
