@@ -30,7 +30,7 @@ namespace Character
         [SerializeField] private HealthBar healthBar;
         [SerializeField] private GameObject stunEffect;
 
-        public float health = 100f;
+        public float health = maxHealth;
 
         public SPUM_Prefabs prefabs;
 
