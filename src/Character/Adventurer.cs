@@ -166,7 +166,7 @@ namespace Character
 
 
             var paralyze = false;
-            var antiParalize = false;
+            var antiParalyze = false;
 
             foreach (PotionStats potion in potionEffects)
             {
@@ -187,7 +187,7 @@ namespace Character
 
                 if (potion.antiParalyze)
                 {
-                    antiParalize = true;
+                    antiParalyze = true;
                 }
 
                 if (potion.critChanceMultiplier != -1f)
@@ -197,7 +197,7 @@ namespace Character
             }
 
             // A single antiParalyze effect cancels any number of paralyze effects.
-            paralyzed = paralyze && !antiParalize;
+            paralyzed = paralyze && !antiParalyze;
         }
 
         //reduces the duration of the potion effect and removes it if duration <= 0
