@@ -30,7 +30,7 @@ namespace Items
         /// </summary>
         public GameObject Interact(GameObject interactable)
         {
-            var tempRef = curItem;
+            var previousItem = curItem;
             curItem = interactable;
             if (!interactable)
             {
@@ -39,13 +39,13 @@ namespace Items
             }
             else
             {
-                var script = interactable.GetComponent<SpriteRenderer>();
-                spriteRenderer.sprite = script.sprite;
-                spriteRenderer.color = script.color;
+                var itemRenderer = interactable.GetComponent<SpriteRenderer>();
+                spriteRenderer.sprite = itemRenderer.sprite;
+                spriteRenderer.color = itemRenderer.color;
                 // This is the holder's own transform, so the holder takes on the item's scale.
                 spriteRenderer.transform.localScale = curItem.transform.localScale;
             }
-            return tempRef;
+            return previousItem;
         }
     }
 }
