@@ -196,11 +196,11 @@ namespace Character
                 }
                 else
                 {
-                    float dSq = (interactable.transform.position - transform.position).magnitude; 
+                    float dInteractable = (interactable.transform.position - transform.position).magnitude; 
                     float dRetObj = 
                         (retObj.transform.position - transform.position).magnitude;
                     // Ties keep the earlier entry in the list.
-                    if (dSq < dRetObj) {
+                    if (dInteractable < dRetObj) {
                         retObj = interactable;
                     }
                 }
