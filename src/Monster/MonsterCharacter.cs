@@ -88,7 +88,7 @@ namespace Monster
         {
             var monsterSpawner = GetComponentInParent<MonsterSpawner>();
             var adventurer = monsterSpawner.adventurer;
-            if (!adventurer || !(adventurer.health > 0f))
+            if (!adventurer || adventurer.health <= 0f)
             {
                 return;
             }
