@@ -36,7 +36,7 @@ namespace SimpleBarExample
                 Debug.LogWarning("No Renderer or Image attached to " + name);
         }
 
-        // The material copy is not freed with the object.
+        // Destroying the object leaves its material copy behind, so it is destroyed here.
         void OnDestroy()
         {
             Destroy(mat);
